@@ -1,0 +1,13 @@
+using System;
+using System.Windows;
+
+namespace Windows11DriveSectorSize
+{
+    public class App : Application
+    {
+        public App()
+        {
+            StartupUri = new Uri("AnalyzeWindow.xaml", UriKind.Relative);
+        }
+    }
+}
