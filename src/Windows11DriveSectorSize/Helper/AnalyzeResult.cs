@@ -1,0 +1,9 @@
+namespace Windows11DriveSectorSize.Helper
+{
+    public enum AnalyzeResult
+    {
+        Ok,
+        SectorSizeTooBig,
+        WindowsTooOld
+    }
+}

@@ -1,0 +1,9 @@
+namespace Windows11DriveSectorSize.Helper
+{
+    public enum ChangeRegistryResult
+    {
+        None,
+        Ok,
+        Error
+    }
+}

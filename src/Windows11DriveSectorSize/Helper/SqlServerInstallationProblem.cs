@@ -1,0 +1,8 @@
+namespace Windows11DriveSectorSize.Helper
+{
+    public enum SqlServerInstallationProblem
+    {
+        None,
+        SectorSizeTooBig
+    }
+}
