@@ -36,7 +36,7 @@ namespace Windows11DriveSectorSize.Tests
 
         public RegistryHelperTests()
         {
-            _device = Registry.LocalMachine.OpenSubKey(DeviceKey, true);
+            _device = Registry.LocalMachine.CreateSubKey(DeviceKey);
             _device.DeleteValue(SectorSizeValue, false);
         }
 
@@ -71,6 +71,18 @@ namespace Windows11DriveSectorSize.Tests
             _device.SetValue(SectorSizeValue, new[] { "* 4095" });
             await _registryHelper.DeletePhysicalSectorSizeKeyAsync();
             Assert.False(await _registryHelper.IsPhysicalSectorSizeKeyExistingAsync());
+        }
+
+        [Fact]
+        public async Task WithoutTheDeviceKeyThereIsNoValueAndSetCreatesTheKey()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(DeviceKey);
+            Assert.False(await _registryHelper.IsPhysicalSectorSizeKeyExistingAsync());
+            Assert.Empty(await _registryHelper.GetPhysicalSectorSizeKeyValueAsync());
+            await _registryHelper.DeletePhysicalSectorSizeKeyAsync();
+
+            await _registryHelper.CreatePhysicalSectorSizeKeyAsync();
+            Assert.Equal(new[] { "* 4095" }, Registry.LocalMachine.OpenSubKey(DeviceKey).GetValue(SectorSizeValue));
         }
 
         [Fact]

@@ -42,7 +42,7 @@ namespace Windows11DriveSectorSize.Helper
         {
             string physicalSectorSizeKey = @"SYSTEM\CurrentControlSet\Services\stornvme\Parameters\Device";
             var stornvmeParametersDevice = Registry.LocalMachine.OpenSubKey(physicalSectorSizeKey, true);
-            if (stornvmeParametersDevice.GetValueNames().Contains("ForcedPhysicalSectorSizeInBytes"))
+            if (stornvmeParametersDevice != null && stornvmeParametersDevice.GetValueNames().Contains("ForcedPhysicalSectorSizeInBytes"))
             {
                 return true;
             }
@@ -56,7 +56,7 @@ namespace Windows11DriveSectorSize.Helper
         {
             string physicalSectorSizeKey = @"SYSTEM\CurrentControlSet\Services\stornvme\Parameters\Device";
             var stornvmeParametersDevice = Registry.LocalMachine.OpenSubKey(physicalSectorSizeKey, true);
-            if (stornvmeParametersDevice.GetValueNames().Contains("ForcedPhysicalSectorSizeInBytes"))
+            if (stornvmeParametersDevice != null && stornvmeParametersDevice.GetValueNames().Contains("ForcedPhysicalSectorSizeInBytes"))
             {
                 return stornvmeParametersDevice.GetValue("ForcedPhysicalSectorSizeInBytes") as string[];
             }
@@ -65,7 +65,7 @@ namespace Windows11DriveSectorSize.Helper
         void CreatePhysicalSectorSizeKey()
         {
             string physicalSectorSizeKey = @"SYSTEM\CurrentControlSet\Services\stornvme\Parameters\Device";
-            var stornvmeParametersDevice = Registry.LocalMachine.OpenSubKey(physicalSectorSizeKey, true);
+            var stornvmeParametersDevice = Registry.LocalMachine.CreateSubKey(physicalSectorSizeKey);
             if (!stornvmeParametersDevice.GetValueNames().Contains("ForcedPhysicalSectorSizeInBytes"))
             {
                 stornvmeParametersDevice.SetValue("ForcedPhysicalSectorSizeInBytes", new string[] { "* 4095" });
@@ -76,7 +76,7 @@ namespace Windows11DriveSectorSize.Helper
         {
             string physicalSectorSizeKey = @"SYSTEM\CurrentControlSet\Services\stornvme\Parameters\Device";
             var stornvmeParametersDevice = Registry.LocalMachine.OpenSubKey(physicalSectorSizeKey, true);
-            if (stornvmeParametersDevice.GetValueNames().Contains("ForcedPhysicalSectorSizeInBytes"))
+            if (stornvmeParametersDevice != null && stornvmeParametersDevice.GetValueNames().Contains("ForcedPhysicalSectorSizeInBytes"))
             {
                 stornvmeParametersDevice.DeleteValue("ForcedPhysicalSectorSizeInBytes");
             }

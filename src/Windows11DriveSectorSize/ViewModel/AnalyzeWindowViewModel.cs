@@ -170,14 +170,22 @@ namespace Windows11DriveSectorSize.ViewModel
 
         private async void OnDeleteSectorSizeCommand(object obj)
         {
-            canExecute = false;
-            await RegistryHelper.DeletePhysicalSectorSizeKeyAsync();
-            if (!await RegistryHelper.IsPhysicalSectorSizeKeyExistingAsync())
+            try
             {
-                DeleteSectorSizeResult = ChangeRegistryResult.Ok;
-                DeleteSectorSizeMessage = "The key was successfully deleted in the registry.";
+                canExecute = false;
+                await RegistryHelper.DeletePhysicalSectorSizeKeyAsync();
+                if (!await RegistryHelper.IsPhysicalSectorSizeKeyExistingAsync())
+                {
+                    DeleteSectorSizeResult = ChangeRegistryResult.Ok;
+                    DeleteSectorSizeMessage = "The key was successfully deleted in the registry.";
+                }
+                else
+                {
+                    DeleteSectorSizeResult = ChangeRegistryResult.Error;
+                    DeleteSectorSizeMessage = "Delete key failed!";
+                }
             }
-            else
+            catch
             {
                 DeleteSectorSizeResult = ChangeRegistryResult.Error;
                 DeleteSectorSizeMessage = "Delete key failed!";

@@ -44,7 +44,9 @@ namespace Windows11DriveSectorSize.ViewModel
                         {
                             if (existValidSectorSizeKey)
                             {
-                                AnalyzeMessage = "The key already exists. You can delete the key from the registry with the button below. After deleting, the computer will restart.";
+                                AnalyzeResult = AnalyzeResult.Ok;
+                                AnalyzeMessage = "Your operating system meets the requirements for the KEM installation." + Environment.NewLine
+                                               + "You can now start the installation of the KEM.";
                             }
                             else
                             {
