@@ -13,7 +13,7 @@ namespace Windows11DriveSectorSize.Helper
 
         internal OsVersion GetCurrentOsVersion()
         {
-            var osName = OsVersion.Unknown;
+            var osVersion = OsVersion.Unknown;
             using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem"))
             {
                 ManagementObjectCollection managementObjectCollection = managementObjectSearcher.Get();
@@ -24,17 +24,17 @@ namespace Windows11DriveSectorSize.Helper
                         int buildNumber = int.Parse(managementObject["Version"].ToString().Split('.')[2]);
                         if (buildNumber >= 10000 && buildNumber < 20000)
                         {
-                            osName = OsVersion.Windows10;
+                            osVersion = OsVersion.Windows10;
                         }
                         if (buildNumber >= 20000 && buildNumber < 30000)
                         {
-                            osName = OsVersion.Windows11;
+                            osVersion = OsVersion.Windows11;
                         }
                     }
                 }
             }
 
-            return osName;
+            return osVersion;
         }
     }
 }

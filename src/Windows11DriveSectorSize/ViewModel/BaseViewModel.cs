@@ -145,10 +145,10 @@ namespace Windows11DriveSectorSize.ViewModel
 
         protected async Task<bool> IsSectorSizeValid()
         {
-            var hsValue = await RegistryHelper.GetPhysicalSectorSizeKeyValueAsync();
-            if (hsValue != null && hsValue.Count() == 1)
+            var keyValue = await RegistryHelper.GetPhysicalSectorSizeKeyValueAsync();
+            if (keyValue != null && keyValue.Count() == 1)
             {
-                var value = hsValue[0];
+                var value = keyValue[0];
                 var asteriskPosition = value.IndexOf('*');
                 if (asteriskPosition >= 0)
                 {
