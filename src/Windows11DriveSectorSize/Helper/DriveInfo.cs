@@ -7,8 +7,7 @@ namespace Windows11DriveSectorSize.Helper
     {
         internal async Task<int> GetPhysicalSectorSizeAsync()
         {
-            var value = await Task.Run(() => GetPhysicalSectorSize());
-            return value;
+            return await Task.Run(() => GetPhysicalSectorSize());
         }
 
         internal int GetPhysicalSectorSize()

@@ -7,8 +7,7 @@ namespace Windows11DriveSectorSize.Helper
     {
         internal async Task<OsVersion> GetCurrentOsVersionAsync()
         {
-            var value = await Task.Run(() => GetCurrentOsVersion());
-            return value;
+            return await Task.Run(() => GetCurrentOsVersion());
         }
 
         internal OsVersion GetCurrentOsVersion()

@@ -8,14 +8,12 @@ namespace Windows11DriveSectorSize.Helper
     {
         internal async Task<bool> IsPhysicalSectorSizeKeyExistingAsync()
         {
-            var value = await Task.Run(() => IsPhysicalSectorSizeKeyExisting());
-            return value;
+            return await Task.Run(() => IsPhysicalSectorSizeKeyExisting());
         }
 
         internal async Task<string[]> GetPhysicalSectorSizeKeyValueAsync()
         {
-            var value = await Task.Run(() => GetPhysicalSectorSizeKeyValue());
-            return value;
+            return await Task.Run(() => GetPhysicalSectorSizeKeyValue());
         }
 
         internal async Task CreatePhysicalSectorSizeKeyAsync()
